@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Has no behaviour.
+/// </summary>
+public class RestartLevel : MonoBehaviour
+{
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Events;
+
+public class WindowBase : MonoBehaviour
+{
+	public enum ShowOptions
+	{
+		Stacked,
+		CloseOthers,
+		HideOthers,
+	}
+
+	/// <summary>
+	/// The most recently shown window.
+	/// </summary>
+	public static WindowBase Current;
+	public bool Active => gameObject.activeInHierarchy;
+	WindowBase _parent;
+
+    List<WindowBase> _hiddenByMe;
+
+	static List<WindowBase> _allOpened = new List<WindowBase>();
+
+    public UnityEvent OnClose = new UnityEvent();
+
+    public void ShowHideOthers()
+    {
+		Show(ShowOptions.HideOthers);
+    }
+
+	public void Show(ShowOptions showOpts = ShowOptions.Stacked, Action onShow = null)
+	{
+		gameObject.SetActive(true);
+		var previous = Current;
+        Current = this;
+		switch (showOpts)
+		{
+		    case ShowOptions.Stacked:
+		        // A stacked window closes when the window it was opened over closes.
+		        _parent = previous;
+		        if (_parent && _parent != this)
+		        {
+		            _parent.OnClose.AddListener(Close);
+		        }
+		        Current = this;
+		        break;
+		    case ShowOptions.CloseOthers:
+		        // Closes only the oldest opened window, not all of them.
+		        var opened = _allOpened.FirstOrDefault();
+		        if (opened)
+		        {
+		            opened.Close();
+		        }
+		        break;
+		    case ShowOptions.HideOthers:
+		        // The hidden windows are shown again when this window closes. A new listener is
+		        // added on each such Show.
+		        _hiddenByMe = new List<WindowBase>();
+		        foreach (var other in _allOpened)
+		        {
+		            other.gameObject.SetActive(false);
+		            _hiddenByMe.Add(other);
+		        }
+		        OnClose.AddListener(() =>
+		        {
+		            foreach (var toShow in _hiddenByMe)
+		            {
+		                toShow.gameObject.SetActive(true);
+		            }
+		        });
+		        break;
+		    default:
+		        throw new ArgumentOutOfRangeException(nameof(showOpts), showOpts, null);
+		}
+
+	    // A window shown twice is added twice, and Remove takes out only one entry.
+	    _allOpened.Add(this);
+
+		onShow?.Invoke();
+	}
+
+	public void Close()
+    {
+		_allOpened.Remove(this);
+        OnClose.Invoke();
+        gameObject.SetActive(false);
+    }
+}
