@@ -76,9 +76,10 @@ public class Director : RayEffector
         if (!Rays.Contains(rs)) return;
         rs.EndHit.Effector = null;
         Rays.Remove(rs);
-        // When no rays are left, no new child is solved; OnLastRayOut is never invoked here.
+        // When no rays are left, no new child is solved and OnLastRayOut fires.
         if (!Rays.Any())
         {
+            OnLastRayOut.Invoke();
             return;
         }
         Solve();

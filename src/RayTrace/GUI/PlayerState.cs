@@ -234,7 +234,8 @@ namespace RayTrace.GUI
 		}
 		public void FromBytes(byte[] bytes)
 		{
-			Data.FromBytes(bytes);
+			_playerData = Data.FromBytes(bytes);
+			SaveToDisk();
 		}
 
 		public void MergeWith(byte[] bytes)

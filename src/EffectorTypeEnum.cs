@@ -1,0 +1,8 @@
+/// <summary>
+/// The order must match ResourceManager's element paths.
+/// </summary>
+public enum EffectorTypeEnum
+{
+    Mirror,
+    Deintersector
+}

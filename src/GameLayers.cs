@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public static class GameLayers
+{
+    public static int Rays => LayerMask.GetMask("Rays");
+}

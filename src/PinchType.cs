@@ -1,0 +1,5 @@
+public enum PinchType
+{
+    None,
+    Zoom
+}

@@ -1,0 +1,12 @@
+public enum RayColor
+{
+    None,
+    Red,
+    Green,
+    Blue,
+    Yellow,
+    Magenta,
+    Cyan,
+    White,
+    Any
+}

@@ -1,0 +1,37 @@
+// Stand-in for UnityEngine.Vector2, with Unity's implicit conversions to and from Vector3.
+using System;
+
+namespace UnityEngine;
+
+public struct Vector2
+{
+    public float x, y;
+
+    public Vector2(float x, float y) { this.x = x; this.y = y; }
+
+    public static Vector2 zero => new Vector2(0, 0);
+    public static Vector2 one => new Vector2(1, 1);
+
+    public float sqrMagnitude => x * x + y * y;
+    public float magnitude => MathF.Sqrt(sqrMagnitude);
+    public Vector2 normalized { get { var v = this; v.Normalize(); return v; } }
+
+    public void Normalize()
+    {
+        float m = magnitude;
+        this = m > 1e-5f ? this / m : zero;
+    }
+
+    public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
+    public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
+    public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
+    public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
+    public static Vector2 operator *(float d, Vector2 a) => a * d;
+    public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
+    public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 9.99999944e-11f;
+    public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
+    public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
+    public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
+
+    public override string ToString() => $"({x:F2}, {y:F2})";
+}

@@ -1,0 +1,18 @@
+using System.IO;
+using RayTrace.GUI;
+using UnityEngine;
+using Xunit;
+
+public class StartTests : Game
+{
+    [Fact]
+    public void StartLoadsIntroAndCreatesPlayerState()
+    {
+        Start();
+
+        Assert.True(GameCore.Instance);
+        Assert.True(File.Exists(PlayerState.Path));
+        Assert.Equal("Box1/Level01", GameCore.PlayerPrefsHelper.LastLevelId);
+        Assert.True(Button("Play"));
+    }
+}
