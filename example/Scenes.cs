@@ -68,7 +68,9 @@ public static class Scenes
         gui.Mirrors = Host.Child(canvas, "Mirrors");
         gui.Mirrors.AddComponent<ToggleGroup>();
 
-        var hintPanel = Host.Child(canvas, "HintPanel");
+        // Under the game's state panel, so the hint timer restarts its countdown on each level.
+        var gamePanel = Host.Child(canvas, "GamePanel");
+        var hintPanel = Host.Child(gamePanel, "HintPanel");
         hintPanel.SetActive(false);
         gui.HintPanel = hintPanel.AddComponent<HintPanel>();
         var timer = gui.HintPanel.HintTimer = hintPanel.AddComponent<HintTimer>();
@@ -93,7 +95,7 @@ public static class Scenes
         var levelEnd = Host.Child(canvas, "LevelEndPanel");
         Host.Button(levelEnd, "Next", loader.Next);
         var chooseLevels = Host.Child(canvas, "ChooseLevelsPanel");
-        gui.StatePanels = new[] { Host.Child(canvas, "GamePanel"), levelEnd, chooseLevels };
+        gui.StatePanels = new[] { gamePanel, levelEnd, chooseLevels };
         gui.LevelSlots = Enumerable.Range(0, LevelSlotCount).Select(i => LevelSlot(chooseLevels, i)).ToArray();
 
         var tracker = new GameObject("ProgressTracker").AddComponent<ProgressTracker>();

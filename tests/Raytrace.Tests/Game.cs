@@ -62,4 +62,28 @@ public abstract class Game
     }
 
     protected static PlayerState State => GameCore.Instance.PlayerState;
+
+    /// <summary>
+    /// Plays Box1/Level01 (tutorial passed) built as the example's level plus what extra adds.
+    /// </summary>
+    protected static Level PlayLevel(Action extra)
+    {
+        SceneManager.AddScene(3, "Box1/Level01", () => { Scenes.BuildLevel(false); extra(); });
+        Start();
+        State.Set(s => s.TutorialPassed = true);
+        Host.Click(Button("Play"));
+        return WaitForLevel();
+    }
+
+    /// <summary>
+    /// An effector at beam height on tile (x, z), turned yaw degrees, with its collider.
+    /// </summary>
+    protected static T Put<T>(float x, float z, float yaw = 0) where T : Component
+    {
+        var go = new GameObject(typeof(T).Name) { layer = LayerMask.NameToLayer("RayEffectors") };
+        go.transform.position = new Vector3(x, 0.5f, z);
+        go.transform.eulerAngles = new Vector3(0, yaw, 0);
+        go.AddComponent<BoxCollider>().size = Vector3.one * 0.5f;
+        return go.AddComponent<T>();
+    }
 }

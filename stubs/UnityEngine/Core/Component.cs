@@ -3,117 +3,116 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public class Component : Object
 {
-    public class Component : Object
+    GameObject _gameObject;
+
+    internal void Attach(GameObject go)
     {
-        GameObject _gameObject;
-
-        internal void Attach(GameObject go)
-        {
-            _gameObject = go;
-        }
-
-        public GameObject gameObject => _gameObject;
-
-        public Transform transform => _gameObject.transform;
-
-        public override string name
-        {
-            get { return _gameObject.name; }
-            set { _gameObject.name = value; }
-        }
-
-        public string tag
-        {
-            get { return _gameObject.tag; }
-            set { _gameObject.tag = value; }
-        }
-
-        public bool CompareTag(string value) => _gameObject.CompareTag(value);
-
-        public T GetComponent<T>() => _gameObject.GetComponent<T>();
-
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
-
-        public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
-
-        public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
-
-        public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => _gameObject.GetComponentsInParent<T>(includeInactive);
+        _gameObject = go;
     }
 
-    public class Behaviour : Component
+    public GameObject gameObject => _gameObject;
+
+    public Transform transform => _gameObject.transform;
+
+    public override string name
     {
-        [SerializeField]
-        bool m_Enabled = true;
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set
-            {
-                if (m_Enabled == value)
-                {
-                    return;
-                }
-                m_Enabled = value;
-                Engine.Sync(gameObject);
-            }
-        }
-
-        public bool isActiveAndEnabled => m_Enabled && gameObject.activeInHierarchy;
+        get { return _gameObject.name; }
+        set { _gameObject.name = value; }
     }
 
-    public class MonoBehaviour : Behaviour
+    public string tag
     {
-        internal bool Awoken, OnEnableCalled, Started;
-        internal readonly List<Coroutine> Coroutines = new List<Coroutine>();
+        get { return _gameObject.tag; }
+        set { _gameObject.tag = value; }
+    }
 
-        public Coroutine StartCoroutine(IEnumerator routine)
-        {
-            if (!gameObject.activeInHierarchy)
-            {
-                Debug.LogError($"Coroutine couldn't be started because the game object '{name}' is inactive!");
-                return null;
-            }
-            var c = new Coroutine(this, routine);
-            Coroutines.Add(c);
-            c.MoveNext();
-            return c;
-        }
+    public bool CompareTag(string value) => _gameObject.CompareTag(value);
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.Stop();
-            }
-        }
+    public T GetComponent<T>() => _gameObject.GetComponent<T>();
 
-        public void StopAllCoroutines()
+    public Component GetComponent(Type type) => _gameObject.GetComponent(type);
+
+    public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
+
+    public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
+
+    public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
+
+    public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
+
+    public T[] GetComponentsInParent<T>(bool includeInactive = false) => _gameObject.GetComponentsInParent<T>(includeInactive);
+}
+
+public class Behaviour : Component
+{
+    [SerializeField]
+    bool m_Enabled = true;
+
+    public bool enabled
+    {
+        get { return m_Enabled; }
+        set
         {
-            foreach (var c in Coroutines.ToArray())
+            if (m_Enabled == value)
             {
-                c.Stop();
+                return;
             }
+            m_Enabled = value;
+            Engine.Sync(gameObject);
         }
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            return (T)CreateInstance(typeof(T));
-        }
+    public bool isActiveAndEnabled => m_Enabled && gameObject.activeInHierarchy;
+}
 
-        public static ScriptableObject CreateInstance(Type type)
+public class MonoBehaviour : Behaviour
+{
+    internal bool Awoken, OnEnableCalled, Started;
+    internal readonly List<Coroutine> Coroutines = new List<Coroutine>();
+
+    public Coroutine StartCoroutine(IEnumerator routine)
+    {
+        if (!gameObject.activeInHierarchy)
         {
-            return (ScriptableObject)Activator.CreateInstance(type, true);
+            Debug.LogError($"Coroutine couldn't be started because the game object '{name}' is inactive!");
+            return null;
         }
+        var c = new Coroutine(this, routine);
+        Coroutines.Add(c);
+        c.MoveNext();
+        return c;
+    }
+
+    public void StopCoroutine(Coroutine routine)
+    {
+        if (routine != null)
+        {
+            routine.Stop();
+        }
+    }
+
+    public void StopAllCoroutines()
+    {
+        foreach (var c in Coroutines.ToArray())
+        {
+            c.Stop();
+        }
+    }
+}
+
+public class ScriptableObject : Object
+{
+    public static T CreateInstance<T>() where T : ScriptableObject
+    {
+        return (T)CreateInstance(typeof(T));
+    }
+
+    public static ScriptableObject CreateInstance(Type type)
+    {
+        return (ScriptableObject)Activator.CreateInstance(type, true);
     }
 }

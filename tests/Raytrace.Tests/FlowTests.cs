@@ -1,0 +1,130 @@
+using System.IO;
+using RayTrace.GUI;
+using UnityEngine;
+using Xunit;
+
+public class FlowTests : Game
+{
+    // Passes the tutorial and plays the level given from the intro.
+    public static Level PlayAt(string id)
+    {
+        State.Set(s => s.TutorialPassed = true);
+        GameCore.PlayerPrefsHelper.LastLevelId = id;
+        return Load(Button("Play"));
+    }
+
+    public static Level Load(Component button)
+    {
+        Host.Click(button);
+        Engine.Step(1);
+        return WaitForLevel();
+    }
+
+    static string LevelId => GameCore.Instance.LevelLoader.CurrentLevel.PathId;
+
+    [Fact]
+    public void PlayLoadsTutorialThenSavedLevel()
+    {
+        Assert.True(Play().IsTutorial);
+        Solve();
+        Assert.True(State.Get(s => s.TutorialPassed));
+
+        Engine.Reset();
+        Scenes.Add();
+        GameCore.PlayerPrefsHelper.LastLevelId = "Box1/Level02";
+        Assert.False(Play().IsTutorial);
+        Assert.Equal("Box1/Level02", LevelId);
+    }
+
+    [Fact]
+    public void LitReceiverSavesLevelAndShowsLevelEnd()
+    {
+        Start();
+        PlayAt("Box1/Level01");
+        Solve();
+
+        var saved = JsonUtility.FromJson<PlayerState.Data>(File.ReadAllText(PlayerState.Path));
+        Assert.Equal(new[] { "Box1/Level01" }, saved.LevelsDone);
+        Assert.True(GameCore.Instance.GuiManager.StatePanels[1].activeSelf);
+        Assert.False(GameCore.Instance.GuiManager.StatePanels[0].activeSelf);
+    }
+
+    [Fact]
+    public void NextLoadsNextLevelAndUnlocksBox()
+    {
+        Start();
+        PlayAt("Box1/Level01");
+        Solve();
+        Load(Button("Next"));
+        Assert.Equal("Box1/Level02", LevelId);
+        var popup = GameCore.Instance.GuiManager.BoxUnlocked;
+        Assert.False(popup.gameObject.activeSelf);
+
+        Solve();
+        Assert.Contains("Box2", State.Get(s => s.BoxesUnlocked));
+        Assert.True(popup.gameObject.activeSelf);
+        Assert.Equal("2", popup.BoxNumber.text);
+    }
+
+    [Fact]
+    public void NextIntoLockedBoxShowsLevelsLeft()
+    {
+        Start();
+        PlayAt("Box1/Level01");
+        Host.Click(Button("Levels"));
+        Load(GameCore.Instance.GuiManager.LevelSlots[2]);
+        Assert.Equal("Box1/Level03", LevelId);
+        Solve();
+
+        Host.Click(Button("Next"));
+        Engine.Step(100);
+        var popup = GameCore.Instance.LevelLoader.NextBoxLockedPopup;
+        Assert.True(popup.gameObject.activeSelf);
+        Assert.Equal("1", popup.LevelsLeft.text);
+        Assert.Equal("Box1/Level03", LevelId);
+        Assert.DoesNotContain("Box2", State.Get(s => s.BoxesUnlocked));
+    }
+
+    [Fact]
+    public void SkipTutorialRestartAndForceNext()
+    {
+        Play();
+        var callback = GameCore.Instance.GuiManager.GameMenu.GetComponent<LevelEndCallback>();
+        callback.SkipTutorial();
+        Engine.Step(1);
+        var level = WaitForLevel();
+        Assert.True(State.Get(s => s.TutorialPassed));
+        Assert.Equal("Box1/Level01", LevelId);
+
+        Assert.NotSame(level, Load(Button("Restart")));
+        Assert.False(level);
+        Assert.Equal("Box1/Level01", LevelId);
+
+        callback.ForceNext();
+        Assert.Contains("Box1/Level01", State.Get(s => s.LevelsDone));
+        Assert.True(GameCore.Instance.GuiManager.StatePanels[1].activeSelf);
+    }
+
+    [Fact]
+    public void PauseAndBlurStopsRaysAndPlaysBlur()
+    {
+        Start();
+        var level = PlayAt("Box1/Level01");
+        var ray = Object.FindObjectOfType<RayStarter>().Ray;
+        var blur = GameCore.Instance.GuiManager.BlurEffect.Animator;
+        Engine.Step(5);
+
+        level.PauseAndBlur = true;
+        var length = ray.Length;
+        Engine.Step(5);
+        Assert.Equal(0.001f, Time.timeScale);
+        Assert.Equal(Animator.StringToHash("IN"), blur.GetCurrentAnimatorStateInfo(0).shortNameHash);
+        Assert.Equal(length, ray.Length);
+
+        level.PauseAndBlur = false;
+        Engine.Step(5);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(Animator.StringToHash("OUT"), blur.GetCurrentAnimatorStateInfo(0).shortNameHash);
+        Assert.True(ray.Length > length);
+    }
+}
