@@ -96,6 +96,8 @@ public class ProgressTests : Game
         Assert.True(first.Locked(first.NextLevel));
         Assert.False(first.Locked(StaticLevelData.SceneById("Box1/Level01")));
         Assert.False(first.NextLevelIsFromBoxThatIsLocked);
+        Assert.Equal("Box1", StaticLevelData.LevelData("Box1/Level01").CurrentBox.FolderNameId);
+        Assert.Equal("Box2", StaticLevelData.LevelData("Box2/Level01").CurrentBox.FolderNameId);
 
         var last = StaticLevelData.LevelData("Box1/Level03");
         Assert.True(last.NextLevelIsFromBoxThatIsLocked);

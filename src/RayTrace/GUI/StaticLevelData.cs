@@ -143,9 +143,8 @@ namespace RayTrace.GUI
 					}
 
 					prevLvl = lvl;
-					// CurrentBox is set by every level other than Cur, so it ends as the box of
-					// the last such level scanned.
-					if (string.CompareOrdinal(lvl.PathId, curLevelId) == 0)
+					// CurrentBox is the box that holds Cur.
+					if (string.CompareOrdinal(lvl.PathId, curLevelId) != 0)
 					{
 						continue;
 					}
