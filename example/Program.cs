@@ -25,7 +25,7 @@ public static class Program
         Host.Click(Button("Next"));
         Play();
         Host.Click(Button("Next"));
-        Host.StepUntil(() => Level.Instance && !Level.Instance.RayManager.LevelEnded && Level.Instance.GameInput);
+        WaitForLevel();
         Console.WriteLine("Now playing " + GameCore.Instance.LevelLoader.CurrentLevel.PathId);
 
         var state = GameCore.Instance.PlayerState;
@@ -35,13 +35,12 @@ public static class Program
 
     static void Play()
     {
-        if (!Host.StepUntil(() => Level.Instance && !Level.Instance.RayManager.LevelEnded && Level.Instance.GameInput))
+        if (!WaitForLevel())
         {
             throw new Exception("The level did not load");
         }
         var name = Level.Instance.IsTutorial ? "the tutorial" : GameCore.Instance.LevelLoader.CurrentLevel.PathId;
-        Host.Tap(Vector3.zero);
-        if (!Host.StepUntil(() => Level.Instance.RayManager.LevelEnded))
+        if (!Solve())
         {
             throw new Exception(name + " was not passed");
         }
@@ -49,7 +48,24 @@ public static class Program
         Engine.Step(5);
     }
 
-    static Button Button(string name)
+    /// <summary>
+    /// Steps until a level has loaded and started; false if none did.
+    /// </summary>
+    public static bool WaitForLevel()
+    {
+        return Host.StepUntil(() => Level.Instance && !Level.Instance.RayManager.LevelEnded && Level.Instance.GameInput);
+    }
+
+    /// <summary>
+    /// Taps (0, 0), where a mirror solves the example's levels; false if the level did not end.
+    /// </summary>
+    public static bool Solve()
+    {
+        Host.Tap(Vector3.zero);
+        return Host.StepUntil(() => Level.Instance.RayManager.LevelEnded);
+    }
+
+    public static Button Button(string name)
     {
         return UnityEngine.Object.FindObjectsOfType<Button>().First(b => b.name == name);
     }

@@ -25,14 +25,10 @@ public class GuiManager : MonoBehaviour
     public GameObject[] StatePanels;
     public LevelSlotView[] LevelSlots;
 
-    StateEnum _state;
-
     public StateEnum State
     {
-        get { return _state; }
         set
         {
-            _state = value;
             for (var i = 0; i < StatePanels.Length; i++)
             {
                 StatePanels[i].SetActive(i == (int)value);

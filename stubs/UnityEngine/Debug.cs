@@ -44,13 +44,9 @@ public static class Debug
     public static bool isDebugBuild => true;
 
     public static void Log(object message) => Log(LogType.Log, message, null);
-    public static void Log(object message, Object context) => Log(LogType.Log, message, context);
     public static void LogWarning(object message) => Log(LogType.Warning, message, null);
     public static void LogError(object message) => Log(LogType.Error, message, null);
-    public static void LogError(object message, Object context) => Log(LogType.Error, message, context);
-    public static void LogFormat(string format, params object[] args) => unityLogger.logHandler.LogFormat(LogType.Log, null, format, args);
     public static void LogException(Exception exception) => unityLogger.logHandler.LogException(exception, null);
-    public static void LogException(Exception exception, Object context) => unityLogger.logHandler.LogException(exception, context);
 
     static void Log(LogType type, object message, Object context) =>
         unityLogger.logHandler.LogFormat(type, context, "{0}", message == null ? "Null" : message.ToString());

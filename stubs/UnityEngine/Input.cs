@@ -3,14 +3,9 @@ using System;
 
 namespace UnityEngine;
 
-public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
 public struct Touch
 {
-    public int fingerId { get; set; }
     public Vector2 position { get; set; }
-    public Vector2 deltaPosition { get; set; }
-    public TouchPhase phase { get; set; }
 }
 
 public static class Input
@@ -21,7 +16,6 @@ public static class Input
     public static Vector3 mousePosition { get; set; }
     public static bool simulateMouseWithTouches { get; set; } = true;
     public static int touchCount => _touches.Length;
-    public static Touch[] touches => (Touch[])_touches.Clone();
 
     public static bool GetMouseButton(int button) => _buttons[button];
     public static Touch GetTouch(int index) => _touches[index];

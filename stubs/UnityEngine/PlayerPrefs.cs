@@ -42,7 +42,6 @@ public static class PlayerPrefs
     public static string GetString(string key, string defaultValue = "") => Prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
     public static void SetInt(string key, int value) => Set(key, value);
     public static void SetString(string key, string value) => Set(key, value);
-    public static bool HasKey(string key) => Prefs.ContainsKey(key);
 
     public static void DeleteAll()
     {

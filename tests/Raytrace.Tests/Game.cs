@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using RayTrace.GUI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -43,7 +42,7 @@ public abstract class Game
 
     protected static Level WaitForLevel()
     {
-        Assert.True(Host.StepUntil(() => Level.Instance && !Level.Instance.RayManager.LevelEnded && Level.Instance.GameInput));
+        Assert.True(Program.WaitForLevel());
         return Level.Instance;
     }
 
@@ -52,13 +51,12 @@ public abstract class Game
     /// </summary>
     protected static void Solve()
     {
-        Host.Tap(Vector3.zero);
-        Assert.True(Host.StepUntil(() => Level.Instance.RayManager.LevelEnded));
+        Assert.True(Program.Solve());
     }
 
     protected static Button Button(string name)
     {
-        return UnityEngine.Object.FindObjectsOfType<Button>().First(b => b.name == name);
+        return Program.Button(name);
     }
 
     protected static PlayerState State => GameCore.Instance.PlayerState;

@@ -11,11 +11,9 @@ namespace UnityEngine
         internal AnimatorStateInfo(string name)
         {
             shortNameHash = Animator.StringToHash(name);
-            fullPathHash = Animator.StringToHash("Base Layer." + name);
         }
 
         public int shortNameHash { get; }
-        public int fullPathHash { get; }
     }
 
     public class StateMachineBehaviour : ScriptableObject

@@ -24,25 +24,13 @@ public class Component : Object
         set { _gameObject.name = value; }
     }
 
-    public string tag
-    {
-        get { return _gameObject.tag; }
-        set { _gameObject.tag = value; }
-    }
-
-    public bool CompareTag(string value) => _gameObject.CompareTag(value);
-
     public T GetComponent<T>() => _gameObject.GetComponent<T>();
-
-    public Component GetComponent(Type type) => _gameObject.GetComponent(type);
 
     public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
 
     public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
 
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
-
-    public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
 
     public T[] GetComponentsInParent<T>(bool includeInactive = false) => _gameObject.GetComponentsInParent<T>(includeInactive);
 }
@@ -55,18 +43,7 @@ public class Behaviour : Component
     public bool enabled
     {
         get { return m_Enabled; }
-        set
-        {
-            if (m_Enabled == value)
-            {
-                return;
-            }
-            m_Enabled = value;
-            Engine.Sync(gameObject);
-        }
     }
-
-    public bool isActiveAndEnabled => m_Enabled && gameObject.activeInHierarchy;
 }
 
 public class MonoBehaviour : Behaviour
@@ -85,14 +62,6 @@ public class MonoBehaviour : Behaviour
         Coroutines.Add(c);
         c.MoveNext();
         return c;
-    }
-
-    public void StopCoroutine(Coroutine routine)
-    {
-        if (routine != null)
-        {
-            routine.Stop();
-        }
     }
 
     public void StopAllCoroutines()

@@ -16,10 +16,6 @@ public sealed class GameObject : Object
     public int layer;
     public string tag = "Untagged";
 
-    public GameObject() : this("New Game Object")
-    {
-    }
-
     public GameObject(string name, params Type[] components)
     {
         this.name = name;
@@ -32,8 +28,6 @@ public sealed class GameObject : Object
     }
 
     public Transform transform { get; }
-
-    public GameObject gameObject => this;
 
     public bool activeSelf => ActiveSelf;
 
@@ -56,11 +50,6 @@ public sealed class GameObject : Object
         }
         ActiveSelf = value;
         Engine.SyncHierarchy(this);
-    }
-
-    public bool CompareTag(string value)
-    {
-        return tag == value;
     }
 
     public T AddComponent<T>() where T : Component
@@ -124,11 +113,6 @@ public sealed class GameObject : Object
         {
             Collect(child.gameObject, includeInactive, result);
         }
-    }
-
-    public T GetComponentInParent<T>()
-    {
-        return GetComponentsInParent<T>().FirstOrDefault();
     }
 
     public T[] GetComponentsInParent<T>(bool includeInactive = false)

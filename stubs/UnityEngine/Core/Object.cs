@@ -78,11 +78,6 @@ public class Object
         Engine.ScheduleDestroy(obj, t);
     }
 
-    public static void DestroyImmediate(Object obj)
-    {
-        Engine.DestroyNow(obj);
-    }
-
     public static T Instantiate<T>(T original) where T : Object
     {
         return (T)Cloner.Clone(original, null, null, null, false);
@@ -93,24 +88,9 @@ public class Object
         return (T)Cloner.Clone(original, null, null, parent, false);
     }
 
-    public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-    {
-        return (T)Cloner.Clone(original, null, null, parent, instantiateInWorldSpace);
-    }
-
     public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
     {
         return (T)Cloner.Clone(original, position, rotation, null, true);
-    }
-
-    public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-    {
-        return (T)Cloner.Clone(original, position, rotation, parent, true);
-    }
-
-    public static Object Instantiate(Object original)
-    {
-        return Cloner.Clone(original, null, null, null, false);
     }
 
     public static T FindObjectOfType<T>() where T : Object
@@ -121,11 +101,6 @@ public class Object
     public static T[] FindObjectsOfType<T>() where T : Object
     {
         return FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-    }
-
-    public static Object FindObjectOfType(Type type)
-    {
-        return FindObjectsOfType(type).FirstOrDefault();
     }
 
     /// <summary>

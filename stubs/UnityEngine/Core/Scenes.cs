@@ -30,9 +30,6 @@ public struct Scene
     }
 
     public string name => _data?.Name;
-    public int buildIndex => _data?.BuildIndex ?? -1;
-    public bool isLoaded => _data != null && _data.Loaded;
-    public bool IsValid() => _data != null;
 
     /// <summary>
     /// The scene's root objects, inactive ones too.
@@ -61,8 +58,6 @@ public static class SceneManager
 
     public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-    public static int sceneCount => Loaded.Count;
-
     /// <summary>
     /// For the host: the builder makes the scene's objects, as a scene file would hold them.
     /// </summary>
@@ -71,18 +66,9 @@ public static class SceneManager
         Builders[buildIndex] = (name, build);
     }
 
-    public static Scene GetActiveScene() => new Scene(Active);
-
-    public static Scene GetSceneAt(int index) => new Scene(Loaded[index]);
-
     public static void LoadScene(int buildIndex, LoadSceneMode mode = LoadSceneMode.Single)
     {
         LoadSceneAsync(buildIndex, mode);
-    }
-
-    public static void LoadScene(string name, LoadSceneMode mode = LoadSceneMode.Single)
-    {
-        LoadSceneAsync(Builders.First(b => b.Value.name == name).Key, mode);
     }
 
     public static AsyncOperation LoadSceneAsync(int buildIndex, LoadSceneMode mode = LoadSceneMode.Single)

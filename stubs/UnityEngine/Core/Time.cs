@@ -10,7 +10,6 @@ public static class Time
     public static float deltaTime { get; private set; }
     public static float smoothDeltaTime => deltaTime;
     public static float unscaledTime { get; private set; }
-    public static float unscaledDeltaTime { get; private set; }
     public static float realtimeSinceStartup { get; private set; }
     public static int frameCount { get; private set; }
 
@@ -18,7 +17,6 @@ public static class Time
     {
         deltaTime = fixedDeltaTime * timeScale;
         time += deltaTime;
-        unscaledDeltaTime = fixedDeltaTime;
         unscaledTime += fixedDeltaTime;
         realtimeSinceStartup += fixedDeltaTime;
         frameCount++;
@@ -27,6 +25,6 @@ public static class Time
     internal static void Clear()
     {
         timeScale = 1f;
-        time = deltaTime = unscaledTime = unscaledDeltaTime = 0;
+        time = deltaTime = unscaledTime = 0;
     }
 }

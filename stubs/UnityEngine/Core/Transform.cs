@@ -5,12 +5,6 @@ using System.Linq;
 
 namespace UnityEngine;
 
-public enum Space
-{
-    World,
-    Self
-}
-
 public class Transform : Component, IEnumerable
 {
     Vector3 _localPosition;
@@ -69,21 +63,12 @@ public class Transform : Component, IEnumerable
         set { rotation = Quaternion.LookRotation(value); }
     }
 
-    public Vector3 right => rotation * Vector3.right;
-
-    public Vector3 up => rotation * Vector3.up;
-
     public Transform parent
     {
         get { return _parent; }
-        set { SetParent(value, true); }
     }
 
     public Transform root => _parent ? _parent.root : this;
-
-    public int childCount => Children.Count;
-
-    public Transform GetChild(int index) => Children[index];
 
     public void SetParent(Transform p)
     {
@@ -117,11 +102,6 @@ public class Transform : Component, IEnumerable
         Engine.SyncHierarchy(gameObject);
     }
 
-    public int GetSiblingIndex()
-    {
-        return _parent ? _parent.Children.IndexOf(this) : 0;
-    }
-
     public void SetSiblingIndex(int index)
     {
         if (!_parent)
@@ -144,21 +124,11 @@ public class Transform : Component, IEnumerable
         return Divide(Quaternion.Inverse(_localRotation) * (q - _localPosition), _localScale);
     }
 
-    public Vector3 TransformDirection(Vector3 d) => rotation * d;
-
     public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
-    public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
+    public void Rotate(Vector3 axis, float angle)
     {
-        var turn = Quaternion.AngleAxis(angle, axis);
-        if (relativeTo == Space.Self)
-        {
-            _localRotation = _localRotation * turn;
-        }
-        else
-        {
-            rotation = turn * rotation;
-        }
+        _localRotation = _localRotation * Quaternion.AngleAxis(angle, axis);
     }
 
     /// <summary>

@@ -46,14 +46,12 @@ public class PointerEventData : BaseEventData
     public enum InputButton
     {
         Left,
-        Right,
-        Middle,
     }
 
     public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
     public Vector2 position { get; set; }
-    public InputButton button { get; set; }
+    public InputButton button { get; }
     public RaycastResult pointerCurrentRaycast { get; set; }
 }
 

@@ -43,7 +43,6 @@ public struct Quaternion
             }
             return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
         }
-        set => this = Euler(value);
     }
 
     static float Degrees(double rad)

@@ -9,7 +9,7 @@ public class Collider : Component
 {
     [SerializeField] bool m_Enabled = true;
 
-    public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+    public bool enabled => m_Enabled;
 }
 
 public class BoxCollider : Collider
@@ -53,7 +53,7 @@ public class BoxCollider : Collider
             exit = Math.Min(exit, t2);
         }
         if (enter > exit || enter < 0 || enter > maxDistance) return false;
-        hit = new RaycastHit { point = ray.GetPoint(enter) - normal * pad, distance = enter, normal = normal, collider = this };
+        hit = new RaycastHit { point = ray.GetPoint(enter) - normal * pad, distance = enter, collider = this };
         return true;
     }
 }
@@ -61,7 +61,6 @@ public class BoxCollider : Collider
 public struct RaycastHit
 {
     public Vector3 point { get; set; }
-    public Vector3 normal { get; set; }
     public float distance { get; set; }
     public Collider collider { get; internal set; }
     public Transform transform => collider ? collider.transform : null;
@@ -69,18 +68,11 @@ public struct RaycastHit
 
 public struct LayerMask
 {
-    int m_Mask;
-
     // Unity's built-in layers; a new name takes the next free user layer from 8 and keeps it for the process's life.
     static readonly Dictionary<string, int> Layers = new Dictionary<string, int>
     {
         ["Default"] = 0, ["TransparentFX"] = 1, ["Ignore Raycast"] = 2, ["Water"] = 4, ["UI"] = 5,
     };
-
-    public int value { get => m_Mask; set => m_Mask = value; }
-
-    public static implicit operator int(LayerMask mask) => mask.m_Mask;
-    public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
     public static int NameToLayer(string layerName)
     {

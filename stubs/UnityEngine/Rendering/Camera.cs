@@ -10,8 +10,6 @@ public class Camera : Behaviour
     [SerializeField] float m_NearClipPlane = 0.3f;
     [SerializeField] float m_FarClipPlane = 1000;
 
-    public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = value; }
-    public float nearClipPlane { get => m_NearClipPlane; set => m_NearClipPlane = value; }
     public float farClipPlane { get => m_FarClipPlane; set => m_FarClipPlane = value; }
     public float aspect => (float)Screen.width / Screen.height;
 

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's rendering and audio side: renderers and materials (blank assets), particle colours, fonts, the audio
-// listener's volume and gizmos. Nothing is drawn or played; the values are kept for the game and its tests to read.
+// listener's volume and gizmos. Nothing is drawn or played; the values are only kept.
 using System;
 
 namespace UnityEngine;
@@ -25,10 +25,7 @@ public class Font : Object
 
 public enum FontStyle
 {
-    Normal,
-    Bold,
-    Italic,
-    BoldAndItalic,
+    Bold = 1,
 }
 
 public class ParticleSystem : Component
@@ -53,10 +50,6 @@ public class ParticleSystem : Component
         [SerializeField] Color m_Color;
 
         public MinMaxGradient(Color color) { m_Color = color; }
-
-        public Color color { get => m_Color; set => m_Color = value; }
-
-        public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
     }
 }
 

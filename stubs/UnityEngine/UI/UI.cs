@@ -52,7 +52,7 @@ public class Button : Selectable, IPointerClickHandler
 
     [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-    public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+    public ButtonClickedEvent onClick => m_OnClick;
 
     public virtual void OnPointerClick(PointerEventData eventData)
     {
@@ -132,7 +132,7 @@ public class ToggleGroup : UIBehaviour
     [SerializeField] bool m_AllowSwitchOff;
     readonly List<Toggle> _toggles = new List<Toggle>();
 
-    public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
+    public bool allowSwitchOff => m_AllowSwitchOff;
 
     public void NotifyToggleOn(Toggle toggle)
     {
