@@ -11,7 +11,7 @@ using Xunit;
 /// <summary>
 /// Each test starts from an empty engine with its own save folder, and plays through the example's scenes.
 /// </summary>
-public abstract class Game
+public abstract class Game : IDisposable
 {
     protected Game()
     {
@@ -19,6 +19,11 @@ public abstract class Game
         GameCore.PerLevelMode = false;
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "raytrace-test-" + Guid.NewGuid().ToString("N"));
         Scenes.Add();
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(Application.persistentDataPath, true);
     }
 
     /// <summary>
