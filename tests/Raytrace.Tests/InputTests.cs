@@ -23,6 +23,12 @@ public class InputTests : Game
         Assert.Empty(receiver.Rays);
         Assert.Equal(0, stock.Count);
         Assert.True(level.RayManager.StartSegments[0].EndHit.ChildRay.End.z < -2);
+
+        // The selection moved on to the deintersector; once it is spent too, a tap places nothing.
+        Host.Tap(new Vector3(1, 0, -1));
+        Host.Tap(new Vector3(2, 0, -1));
+        Assert.Single(Object.FindObjectsOfType<Deintersector>());
+        Assert.Empty(level.Grid.Tiles[new Vector3(2, 0, -1)].Values);
     }
 
     [Fact]
