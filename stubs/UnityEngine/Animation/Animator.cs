@@ -47,7 +47,7 @@ namespace UnityEngine
             var state = Find(stateNameHash);
             if (state == null)
             {
-                Debug.LogWarning("Animator.GotoState: State could not be found");
+                Debug.LogWarning($"Animator on {name} has no state with hash {stateNameHash}");
                 return;
             }
             _next = null;
@@ -67,7 +67,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => _next == null ? default : new AnimatorStateInfo(_next);
 
-        string Find(int hash) => m_States.FirstOrDefault(s => StringToHash(s) == hash || StringToHash("Base Layer." + s) == hash);
+        string Find(int hash) => m_States.FirstOrDefault(s => StringToHash(s) == hash);
 
         void Enter(string state)
         {
@@ -87,7 +87,7 @@ namespace UnityEngine
 // FloorSlot.cs has `using UnityEngine.Animations;`, so the namespace must exist; it holds the hash the Animator uses.
 namespace UnityEngine.Animations
 {
-    // CRC-32 of the UTF-8 bytes, the hash Unity's Animator.StringToHash gives: the same in every run.
+    // CRC-32 of the UTF-8 bytes: the same hash in every run.
     internal static class Crc32
     {
         public static int Hash(string s)
