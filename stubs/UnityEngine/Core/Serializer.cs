@@ -27,7 +27,7 @@ internal static class Serializer
         for (var t = type; t != null && t != typeof(object); t = t.BaseType)
         {
             list.InsertRange(0, t.GetFields(Fields).Where(f =>
-                !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField)))
+                !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField)))
                 && CanSerialize(f.FieldType)));
         }
         return Cache[type] = list.ToArray();

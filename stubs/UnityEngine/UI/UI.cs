@@ -79,7 +79,7 @@ public class Toggle : Selectable, IPointerClickHandler
         set => SetToggleGroup(value, true);
     }
 
-    // Turning one on in a group turns the others off; in a group that doesn't allow switching off, the last one on stays on.
+    // Turning one on in a group turns the others off; the last one on in a group stays on.
     public bool isOn
     {
         get => m_IsOn;
@@ -89,7 +89,7 @@ public class Toggle : Selectable, IPointerClickHandler
             m_IsOn = value;
             if (m_Group && m_Group.IsActive() && IsActive())
             {
-                if (m_IsOn || !m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff)
+                if (m_IsOn || !m_Group.AnyTogglesOn())
                 {
                     m_IsOn = true;
                     m_Group.NotifyToggleOn(this);
@@ -129,10 +129,8 @@ public class Toggle : Selectable, IPointerClickHandler
 
 public class ToggleGroup : UIBehaviour
 {
-    [SerializeField] bool m_AllowSwitchOff;
     readonly List<Toggle> _toggles = new List<Toggle>();
 
-    public bool allowSwitchOff => m_AllowSwitchOff;
 
     public void NotifyToggleOn(Toggle toggle)
     {
@@ -142,7 +140,7 @@ public class ToggleGroup : UIBehaviour
         }
     }
 
-    // A group that allows no switching off is never left with none on: the first toggle to join it is turned on, and when the
+    // A group is never left with none on: the first toggle to join it is turned on, and when the
     // one on leaves (while the group itself stays active), the first left is.
     public void RegisterToggle(Toggle toggle)
     {
@@ -158,7 +156,7 @@ public class ToggleGroup : UIBehaviour
 
     void EnsureOneOn(Toggle toggle)
     {
-        if (!m_AllowSwitchOff && !AnyTogglesOn()) toggle.isOn = true;
+        if (!AnyTogglesOn()) toggle.isOn = true;
     }
 
     public bool AnyTogglesOn() => _toggles.Any(t => t.isOn);
