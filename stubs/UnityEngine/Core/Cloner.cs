@@ -6,26 +6,15 @@ namespace UnityEngine;
 
 internal static class Cloner
 {
-    internal static Object Clone(Object original, Vector3? position, Quaternion? rotation, Transform parent, bool worldSpace)
+    internal static Object Clone(Object original, Vector3? position, Quaternion? rotation, Transform parent)
     {
-        if (!(original is Component) && !(original is GameObject))
-        {
-            var copy = (Object)Serializer.New(original.GetType());
-            if (copy.GetInstanceID() == 0)
-            {
-                copy.Register();
-            }
-            Serializer.CopyFields(original, copy, o => o);
-            copy.name = original.name + "(Clone)";
-            return copy;
-        }
         var map = new Dictionary<Object, Object>();
         var source = original is Component c ? c.gameObject : (GameObject)original;
         Engine.Hold(() =>
         {
             var root = Make(source, map);
             root.name = source.name + "(Clone)";
-            root.transform.SetParent(parent, worldSpace && !position.HasValue);
+            root.transform.SetParent(parent, false);
             if (position.HasValue)
             {
                 root.transform.position = position.Value;

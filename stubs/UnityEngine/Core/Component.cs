@@ -32,7 +32,7 @@ public class Component : Object
 
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
 
-    public T[] GetComponentsInParent<T>(bool includeInactive = false) => _gameObject.GetComponentsInParent<T>(includeInactive);
+    public T[] GetComponentsInParent<T>() => _gameObject.GetComponentsInParent<T>();
 }
 
 public class Behaviour : Component

@@ -99,8 +99,6 @@ public sealed class Coroutine : YieldInstruction
                 return !endOfFrame && Time.time >= _resumeAt;
             case AsyncOperation op:
                 return !endOfFrame && op.isDone;
-            case Coroutine c:
-                return !endOfFrame && c.Done;
             default:
                 return !endOfFrame;
         }

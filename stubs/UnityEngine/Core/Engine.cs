@@ -40,7 +40,7 @@ public static class Engine
         Coroutine.Resume(false);
         Broadcast("LateUpdate");
         Coroutine.Resume(true);
-        ProcessDestroy(false);
+        ProcessDestroy();
         SceneManager.ProcessUnloads();
     }
 
@@ -195,11 +195,11 @@ public static class Engine
         }
     }
 
-    internal static void ProcessDestroy(bool all)
+    static void ProcessDestroy()
     {
         while (true)
         {
-            var due = PendingDestroy.FindIndex(p => all || p.time <= Time.time);
+            var due = PendingDestroy.FindIndex(p => p.time <= Time.time);
             if (due < 0)
             {
                 return;

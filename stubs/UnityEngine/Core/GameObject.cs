@@ -16,15 +16,11 @@ public sealed class GameObject : Object
     public int layer;
     public string tag = "Untagged";
 
-    public GameObject(string name, params Type[] components)
+    public GameObject(string name)
     {
         this.name = name;
         Engine.Adopt(this);
         transform = AddComponentQuiet(typeof(Transform)) as Transform;
-        foreach (var type in components)
-        {
-            AddComponent(type);
-        }
     }
 
     public Transform transform { get; }
@@ -115,12 +111,12 @@ public sealed class GameObject : Object
         }
     }
 
-    public T[] GetComponentsInParent<T>(bool includeInactive = false)
+    public T[] GetComponentsInParent<T>()
     {
         var result = new List<T>();
         for (var t = transform; t; t = t.parent)
         {
-            if (includeInactive || t.gameObject.ActiveChain)
+            if (t.gameObject.ActiveChain)
             {
                 result.AddRange(t.gameObject.GetComponents<T>());
             }

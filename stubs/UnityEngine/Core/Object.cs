@@ -16,11 +16,6 @@ public class Object
 
     public Object()
     {
-        Register();
-    }
-
-    internal void Register()
-    {
         _id = ++_nextId;
         Registry[_id] = this;
     }
@@ -80,17 +75,17 @@ public class Object
 
     public static T Instantiate<T>(T original) where T : Object
     {
-        return (T)Cloner.Clone(original, null, null, null, false);
+        return (T)Cloner.Clone(original, null, null, null);
     }
 
     public static T Instantiate<T>(T original, Transform parent) where T : Object
     {
-        return (T)Cloner.Clone(original, null, null, parent, false);
+        return (T)Cloner.Clone(original, null, null, parent);
     }
 
     public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
     {
-        return (T)Cloner.Clone(original, position, rotation, null, true);
+        return (T)Cloner.Clone(original, position, rotation, null);
     }
 
     public static T FindObjectOfType<T>() where T : Object

@@ -10,34 +10,28 @@ namespace UnityEngine;
 
 public static class Resources
 {
-    static readonly Dictionary<string, Object> Loaded = new Dictionary<string, Object>();
-
+    /// <summary>
+    /// A new asset each call; the game's ResourceManager keeps what it loads.
+    /// </summary>
     public static T Load<T>(string path) where T : Object
     {
-        return Load(path, typeof(T)) as T;
-    }
-
-    public static Object Load(string path, Type type)
-    {
-        if (!Loaded.TryGetValue(path, out var asset))
+        var type = typeof(T);
+        var file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
+        if (!File.Exists(file))
         {
-            var file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
-            if (!File.Exists(file))
-            {
-                return null;
-            }
-            using (var doc = JsonDocument.Parse(File.ReadAllText(file)))
-            {
-                asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ReadAsset(doc.RootElement, type) : Prefab(doc.RootElement);
-            }
-            asset.name = Path.GetFileName(path);
-            Loaded[path] = asset;
+            return null;
         }
+        Object asset;
+        using (var doc = JsonDocument.Parse(File.ReadAllText(file)))
+        {
+            asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ReadAsset(doc.RootElement, type) : Prefab(doc.RootElement);
+        }
+        asset.name = Path.GetFileName(path);
         if (asset is GameObject go && typeof(Component).IsAssignableFrom(type))
         {
-            return go.GetComponent(type);
+            return go.GetComponent(type) as T;
         }
-        return type.IsInstanceOfType(asset) ? asset : null;
+        return asset as T;
     }
 
     static Object ReadAsset(JsonElement json, Type type)

@@ -14,9 +14,8 @@ public enum LoadSceneMode
 
 internal class SceneData
 {
-    internal int BuildIndex;
     internal string Name;
-    internal bool Loaded, Unloading;
+    internal bool Unloading;
     internal AsyncOperation UnloadOp;
 }
 
@@ -110,7 +109,7 @@ public static class SceneManager
                 }
             }
             var (name, build) = Builders[load.index];
-            var data = new SceneData { BuildIndex = load.index, Name = name, Loaded = true };
+            var data = new SceneData { Name = name };
             Loaded.Add(data);
             Building = data;
             try
@@ -145,7 +144,6 @@ public static class SceneManager
         {
             Engine.DestroyNow(root);
         }
-        data.Loaded = false;
         Loaded.Remove(data);
     }
 

@@ -255,10 +255,6 @@ internal static class Serializer
         if (json.TryGetProperty("name", out var name) && !typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
         {
             var asset = (Object)New(type);
-            if (asset.GetInstanceID() == 0)
-            {
-                asset.Register();
-            }
             asset.name = name.GetString();
             return asset;
         }
