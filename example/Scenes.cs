@@ -80,17 +80,10 @@ public static class Scenes
         timer.Root = Host.Child(hintPanel, "Timer");
         timer._timerText = Host.Text(timer.Root, "Text");
 
-        var boxUnlocked = Host.Child(canvas, "BoxUnlocked");
-        boxUnlocked.SetActive(false);
-        gui.BoxUnlocked = boxUnlocked.AddComponent<BoxUnlockedPopup>();
-        gui.BoxUnlocked.BoxNumber = Host.Text(boxUnlocked, "BoxNumber");
-        Host.Button(boxUnlocked, "Close", gui.BoxUnlocked.Close);
-
-        var boxLocked = Host.Child(canvas, "NextBoxLocked");
-        boxLocked.SetActive(false);
-        loader.NextBoxLockedPopup = boxLocked.AddComponent<CheatNextBoxPopup>();
-        loader.NextBoxLockedPopup.LevelsLeft = Host.Text(boxLocked, "LevelsLeft");
-        Host.Button(boxLocked, "Close", loader.NextBoxLockedPopup.Close);
+        gui.BoxUnlocked = Popup<BoxUnlockedPopup>(canvas, "BoxUnlocked");
+        gui.BoxUnlocked.BoxNumber = Host.Text(gui.BoxUnlocked.gameObject, "BoxNumber");
+        loader.NextBoxLockedPopup = Popup<CheatNextBoxPopup>(canvas, "NextBoxLocked");
+        loader.NextBoxLockedPopup.LevelsLeft = Host.Text(loader.NextBoxLockedPopup.gameObject, "LevelsLeft");
 
         var levelEnd = Host.Child(canvas, "LevelEndPanel");
         Host.Button(levelEnd, "Next", loader.Next);
@@ -104,6 +97,18 @@ public static class Scenes
         var sound = new GameObject("Sound").AddComponent<SoundCallback>();
         sound.Toggle = Host.Child(sound.gameObject, "Toggle").AddComponent<Toggle>();
         sound.AudioListener = listener;
+    }
+
+    /// <summary>
+    /// A hidden window with its Close button.
+    /// </summary>
+    static T Popup<T>(GameObject canvas, string name) where T : WindowBase
+    {
+        var go = Host.Child(canvas, name);
+        go.SetActive(false);
+        var popup = go.AddComponent<T>();
+        Host.Button(go, "Close", popup.Close);
+        return popup;
     }
 
     static LevelSlotView LevelSlot(GameObject parent, int index)
