@@ -1,6 +1,8 @@
+using System.Linq;
 using System.IO;
 using RayTrace.GUI;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class FlowTests : Game
@@ -96,9 +98,14 @@ public class FlowTests : Game
         Assert.True(State.Get(s => s.TutorialPassed));
         Assert.Equal("Box1/Level01", LevelId);
 
+        // The placed mirror's refund goes to the old level, so the restarted one keeps its own stock.
+        Host.Tap(Vector3.zero);
         Assert.NotSame(level, Load(Button("Restart")));
         Assert.False(level);
         Assert.Equal("Box1/Level01", LevelId);
+        var stock = Level.Instance.MirrorsManager.Effectors[0];
+        var view = GameCore.Instance.GuiManager.Mirrors.GetComponentsInChildren<EffectorCountView>().First(v => v.Data == stock);
+        Assert.Equal(("1", 1), (view.GetComponentInChildren<Text>(true).text, stock.Count));
 
         callback.ForceNext();
         Assert.Contains("Box1/Level01", State.Get(s => s.LevelsDone));

@@ -32,7 +32,8 @@ public static class Engine
     static void Frame()
     {
         Time.Advance();
-        // Unloads asked for between frames go before the loads asked for after them.
+        // Destroys and unloads asked for between frames go before the loads asked for after them.
+        ProcessDestroy();
         SceneManager.ProcessUnloads();
         SceneManager.ProcessLoads();
         Broadcast("FixedUpdate");
