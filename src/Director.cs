@@ -64,7 +64,7 @@ public class Director : RayEffector
             // Instead of recreating the child, it is cut back to zero length and re-aimed, so it
             // regrows in the new direction.
             ChildRay.EndHit.Dispose();
-            ChildRay.End = ChildRay.transform.position;
+            ChildRay.Length = 0;
             ChildRay.transform.forward = transform.forward;
             ChildRay.Ray = new Ray(ChildRay.transform.position, ChildRay.transform.forward);
         }

@@ -21,9 +21,11 @@ public class EffectorTests : Game
     public void DirectorMergesBeamsTurnsByDragAndTellsWhenItsLastRayLeaves()
     {
         Director director = null;
+        Receiver diagonal = null;
         PlayLevel(() =>
         {
             Scenes.Starter(new Vector3(0, 0.5f, -3), Vector3.forward, RayColor.Green);
+            diagonal = Scenes.Receiver(new Vector3(2, 0.5f, 2), RayColor.Yellow);
             director = Put<Director>(0, 0, 90);
             // Joined as the scene's inspector would: drags steer the view, its end turns the director.
             var view = Host.Child(director.gameObject, "DragView").AddComponent<PainterDragView>();
@@ -34,13 +36,16 @@ public class EffectorTests : Game
             drag.OnDragEnd.AddListener(p => view.gameObject.SetActive(false));
         });
 
-        Assert.True(Host.StepUntil(() => director.Rays.Count == 2 && director.ChildRay.End.x > 1, 300));
+        Assert.True(Host.StepUntil(() => director.Rays.Count == 2 && director.ChildRay.End.x > 4, 300));
         Assert.Equal(RayColor.Yellow, director.ChildRay.Color);
         Assert.True(director.ChildRay.Ray.direction == Vector3.right);
 
         Host.Drag(director.gameObject, new Vector3(1, 0, 1.3f));
         Assert.Equal(45, director.transform.eulerAngles.y, 3);
         Assert.True(director.ChildRay.Ray.direction == new Vector3(1, 0, 1).normalized);
+        // The output regrows from the director along its new line until the receiver there takes it.
+        Assert.True(Host.StepUntil(() => diagonal.Rays.Any(), 300));
+        Assert.InRange(Vector3.Distance(director.ChildRay.End, diagonal.transform.position), 0, 0.5f);
 
         var outs = 0;
         director.OnLastRayOut.AddListener(() => outs++);

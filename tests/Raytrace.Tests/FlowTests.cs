@@ -66,6 +66,24 @@ public class FlowTests : Game
         Assert.Contains("Box2", State.Get(s => s.BoxesUnlocked));
         Assert.True(popup.gameObject.activeSelf);
         Assert.Equal("2", popup.BoxNumber.text);
+
+        // A box already open is not announced again.
+        Host.Click(popup.transform.Find("Close"));
+        Load(Button("Next"));
+        Solve();
+        Assert.Equal(new[] { "Box1", "Box2" }, State.Get(s => s.BoxesUnlocked));
+        Assert.False(popup.gameObject.activeSelf);
+
+        // The last level is its own next level.
+        Load(Button("Next"));
+        Solve();
+        Load(Button("Next"));
+        Assert.Equal("Box2/Level02", LevelId);
+        Solve();
+        Assert.Contains("Box2/Level02", State.Get(s => s.LevelsDone));
+        Assert.True(GameCore.Instance.GuiManager.StatePanels[1].activeSelf);
+        Load(Button("Next"));
+        Assert.Equal("Box2/Level02", LevelId);
     }
 
     [Fact]

@@ -14,5 +14,12 @@ public class StartTests : Game
         Assert.True(File.Exists(PlayerState.Path));
         Assert.Equal("Box1/Level01", GameCore.PlayerPrefsHelper.LastLevelId);
         Assert.True(Button("Play"));
+
+        // On a later start, a last level that names no level (one removed since) goes back to the first.
+        Engine.Reset();
+        Scenes.Add();
+        GameCore.PlayerPrefsHelper.LastLevelId = "Box9/Level01";
+        Start();
+        Assert.Equal("Box1/Level01", GameCore.PlayerPrefsHelper.LastLevelId);
     }
 }

@@ -132,8 +132,7 @@ namespace RayTrace.GUI
 			// box.
 			return data.NextBoxCounter <= 1 &&
 				   !Get(d =>
-				   d.BoxesUnlocked.LastOrDefault() == data.CurrentBox.FolderNameId
-				   && d.BoxesUnlocked.Contains(data.NextBox.FolderNameId));
+				   d.BoxesUnlocked.Contains(data.NextBox.FolderNameId));
 		}
 
 		public T Get<T>(Func<Data, T> getFunc)

@@ -20,8 +20,8 @@ namespace RayTrace.GUI
 
 		public static LevelScene SceneById(string id)
 		{
-			// Throws if no level has this id. The match is exact and case-sensitive.
-			return Instance.LevelGroups.SelectMany(g => g.Levels).First(l => string.CompareOrdinal(l.PathId, id) == 0);
+			// Null if no level has this id. The match is exact and case-sensitive.
+			return Instance.LevelGroups.SelectMany(g => g.Levels).FirstOrDefault(l => string.CompareOrdinal(l.PathId, id) == 0);
 		}
 
 		public void ValidateLastLevel()
@@ -135,7 +135,8 @@ namespace RayTrace.GUI
 				}
 				foreach (var lvl in box.Levels)
 				{
-					// NextLevel is the level that follows Cur, even across a box boundary.
+					// NextLevel is the level that follows Cur, even across a box boundary; the last level
+					// is its own next level.
 					if (prevLvl == result.Cur)
 					{
 						result.NextLevel = lvl;
@@ -151,6 +152,8 @@ namespace RayTrace.GUI
 					result.CurrentBox = box;
 				}
 			}
+
+			result.NextLevel = result.NextLevel ?? result.Cur;
 
 			var lastBox = Instance.LevelGroups.First();
 			// NextBox is the first box not yet unlocked. The counter is how many more completions
