@@ -36,6 +36,8 @@ public static class Scenes
 
     public static void BuildMain()
     {
+        // First, so that it keeps what the others log as they wake.
+        new GameObject("RaytraceLogger").AddComponent<RaytraceLogger>();
         var core = new GameObject("GameCore");
         var gameCore = core.AddComponent<GameCore>();
         var loader = core.AddComponent<LevelLoader>();
@@ -55,15 +57,16 @@ public static class Scenes
 
         var canvas = new GameObject("Canvas");
         var gui = gameCore.GuiManager = canvas.AddComponent<GuiManager>();
+        // The game menu and the state panels stay hidden until a level loads.
         gui.GameMenu = Host.Child(canvas, "GameMenu");
-        gui.GameMenu.AddComponent<LevelEndCallback>();
+        gui.GameMenu.SetActive(false);
         Host.Button(gui.GameMenu, "Restart", loader.Restart);
         Host.Button(gui.GameMenu, "Levels", () => gui.SetMenuState(GuiManager.StateEnum.ChooseLevels));
 
         var blur = Host.Child(canvas, "Blur");
         gui.BlurEffect = blur.AddComponent<BlurEffect>();
         gui.BlurEffect.Animator = blur.AddComponent<Animator>();
-        gui.BlurEffect.Animator.States = new[] { "IN", "OUT" };
+        gui.BlurEffect.Animator.States = new[] { "OUT", "IN" };
 
         gui.Mirrors = Host.Child(canvas, "Mirrors");
         gui.Mirrors.AddComponent<ToggleGroup>();
@@ -89,6 +92,10 @@ public static class Scenes
         Host.Button(levelEnd, "Next", loader.Next);
         var chooseLevels = Host.Child(canvas, "ChooseLevelsPanel");
         gui.StatePanels = new[] { gamePanel, levelEnd, chooseLevels };
+        foreach (var panel in gui.StatePanels)
+        {
+            panel.SetActive(false);
+        }
         gui.LevelSlots = Enumerable.Range(0, LevelSlotCount).Select(i => LevelSlot(chooseLevels, i)).ToArray();
 
         var tracker = new GameObject("ProgressTracker").AddComponent<ProgressTracker>();
@@ -128,20 +135,35 @@ public static class Scenes
     {
         var intro = new GameObject("Intro");
         intro.AddComponent<SceneCallback>();
-        Host.Button(intro, "Play", () => GameCore.Instance.LevelLoader.LoadCurrent());
+        var play = Host.Button(intro, "Play", () => GameCore.Instance.LevelLoader.LoadCurrent());
+        var label = Host.Text(play.gameObject, "Text");
+        label.text = "Play";
+        Host.Set(label.gameObject.AddComponent<SimpleTextLocalisation>(), "{\"_localeText\":\"Играть\"}");
     }
 
     /// <summary>
     /// A 5x5 board round the origin, a red starter at (-3, 0.5, 0) facing +x, a red receiver on (0, 0.5, 2): a mirror
-    /// on (0, 0) solves it. The toolbar offers one mirror and one deintersector.
+    /// on (0, 0) solves it. The toolbar offers one mirror and one deintersector. A Pause toggle, and a Skip button in the
+    /// tutorial or a ForceNext one in the levels.
     /// </summary>
     public static void BuildLevel(bool tutorial)
     {
         var level = new GameObject("Level");
-        level.AddComponent<Level>().IsTutorial = tutorial;
+        var levelComponent = level.AddComponent<Level>();
+        levelComponent.IsTutorial = tutorial;
         level.AddComponent<SceneCallback>();
         level.AddComponent<ObjectEnabler>();
         level.AddComponent<EnableCameraDrag>();
+        Host.Child(level, "Pause").AddComponent<Toggle>().onValueChanged.AddListener(on => levelComponent.PauseAndBlur = on);
+        var callback = level.AddComponent<LevelEndCallback>();
+        if (tutorial)
+        {
+            Host.Button(level, "Skip", callback.SkipTutorial);
+        }
+        else
+        {
+            Host.Button(level, "ForceNext", callback.ForceNext);
+        }
 
         var manager = new GameObject("MirrorsManager").AddComponent<MirrorsManager>();
         Host.Set(manager, "{\"Effectors\":[{\"Type\":0,\"_count\":1},{\"Type\":1,\"_count\":1}]}");

@@ -39,7 +39,8 @@ public static class Debug
         public void LogException(Exception exception, Object context) => Console.Error.WriteLine(exception);
     }
 
-    public static ILogger unityLogger { get; } = new Logger(new ConsoleLogHandler());
+    internal static readonly ILogHandler ConsoleHandler = new ConsoleLogHandler();
+    public static ILogger unityLogger { get; } = new Logger(ConsoleHandler);
     [Obsolete("Use Debug.unityLogger")] public static ILogger logger => unityLogger;
     public static bool isDebugBuild => true;
 

@@ -108,11 +108,9 @@ public class FlowTests : Game
     [Fact]
     public void SkipTutorialRestartAndForceNext()
     {
-        Play();
-        var callback = GameCore.Instance.GuiManager.GameMenu.GetComponent<LevelEndCallback>();
-        callback.SkipTutorial();
-        Engine.Step(1);
-        var level = WaitForLevel();
+        Assert.True(Play().IsTutorial);
+        Assert.False(GameCore.Instance.GuiManager.GameMenu.activeSelf);
+        var level = Load(Button("Skip"));
         Assert.True(State.Get(s => s.TutorialPassed));
         Assert.Equal("Box1/Level01", LevelId);
 
@@ -125,7 +123,7 @@ public class FlowTests : Game
         var view = GameCore.Instance.GuiManager.Mirrors.GetComponentsInChildren<EffectorCountView>().First(v => v.Data == stock);
         Assert.Equal(("1", 1), (view.GetComponentInChildren<Text>(true).text, stock.Count));
 
-        callback.ForceNext();
+        Host.Click(Button("ForceNext"));
         Assert.Contains("Box1/Level01", State.Get(s => s.LevelsDone));
         Assert.True(GameCore.Instance.GuiManager.StatePanels[1].activeSelf);
     }
@@ -134,19 +132,21 @@ public class FlowTests : Game
     public void PauseAndBlurStopsRaysAndPlaysBlur()
     {
         Start();
-        var level = PlayAt("Box1/Level01");
+        PlayAt("Box1/Level01");
         var ray = Object.FindObjectOfType<RayStarter>().Ray;
         var blur = GameCore.Instance.GuiManager.BlurEffect.Animator;
+        var pause = Object.FindObjectsOfType<Toggle>().First(t => t.name == "Pause");
         Engine.Step(5);
+        Assert.Equal(Animator.StringToHash("OUT"), blur.GetCurrentAnimatorStateInfo(0).shortNameHash);
 
-        level.PauseAndBlur = true;
+        Host.Click(pause);
         var length = ray.Length;
         Engine.Step(5);
         Assert.Equal(0.001f, Time.timeScale);
         Assert.Equal(Animator.StringToHash("IN"), blur.GetCurrentAnimatorStateInfo(0).shortNameHash);
         Assert.Equal(length, ray.Length);
 
-        level.PauseAndBlur = false;
+        Host.Click(pause);
         Engine.Step(5);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(Animator.StringToHash("OUT"), blur.GetCurrentAnimatorStateInfo(0).shortNameHash);

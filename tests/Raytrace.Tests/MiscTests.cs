@@ -8,18 +8,11 @@ public class MiscTests : Game
     [Fact]
     public void LoggerKeepsMessagesAndExceptions()
     {
-        var previous = Debug.unityLogger.logHandler;
-        var logger = new GameObject("Logger").AddComponent<RaytraceLogger>();
-        try
-        {
-            Debug.Log("hello");
-            Debug.LogError("bad {0}");
-            Debug.LogException(new InvalidOperationException("boom"));
-        }
-        finally
-        {
-            Debug.unityLogger.logHandler = previous;
-        }
+        Start();
+        var logger = RaytraceLogger.Instance;
+        Debug.Log("hello");
+        Debug.LogError("bad {0}");
+        Debug.LogException(new InvalidOperationException("boom"));
         Assert.Contains(logger.LogOnly, m => m.Message == "hello");
         Assert.Equal("bad {0}", Assert.Single(logger.ErrorsOnly).Message);
         Assert.Equal("boom", Assert.Single(logger.Exceptions).Message);
@@ -28,28 +21,21 @@ public class MiscTests : Game
     [Fact]
     public void LocalisationReplacesTextOnlyInRussian()
     {
-        Text Label()
-        {
-            var go = new GameObject("Label");
-            go.SetActive(false);
-            var text = go.AddComponent<Text>();
-            text.text = "Play";
-            Host.Set(go.AddComponent<SimpleTextLocalisation>(), "{\"_localeText\":\"Играть\"}");
-            go.SetActive(true);
-            Engine.Step(1);
-            return text;
-        }
-        var english = Label();
+        Start();
+        Assert.Equal("Play", Button("Play").GetComponentInChildren<Text>().text);
+
+        Engine.Reset();
+        Scenes.Add();
         Application.systemLanguage = SystemLanguage.Russian;
         try
         {
-            Assert.Equal("Играть", Label().text);
+            Start();
         }
         finally
         {
             Application.systemLanguage = SystemLanguage.English;
         }
-        Assert.Equal("Play", english.text);
+        Assert.Equal("Играть", Button("Play").GetComponentInChildren<Text>().text);
     }
 
     [Fact]

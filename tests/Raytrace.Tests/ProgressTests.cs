@@ -69,17 +69,8 @@ public class ProgressTests : Game
     public void CorruptFileGivesFreshStateAndReportsIt()
     {
         File.WriteAllText(PlayerState.Path, "{ not json");
-        var previous = Debug.unityLogger.logHandler;
-        var log = new GameObject("Logger").AddComponent<RaytraceLogger>().LogMessages;
-        try
-        {
-            Start();
-        }
-        finally
-        {
-            Debug.unityLogger.logHandler = previous;
-        }
-        Assert.Contains(log, m => m.Message.StartsWith("Analytics " + AnalyticsHelper.Exception));
+        Start();
+        Assert.Contains(RaytraceLogger.Instance.LogMessages, m => m.Message.StartsWith("Analytics " + AnalyticsHelper.Exception));
         Assert.Empty(State.Get(s => s.LevelsDone));
         Assert.NotNull(JsonUtility.FromJson<PlayerState.Data>(File.ReadAllText(PlayerState.Path)));
         Assert.True(Button("Play"));

@@ -1,6 +1,7 @@
 using System.IO;
 using RayTrace.GUI;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class StartTests : Game
@@ -13,7 +14,7 @@ public class StartTests : Game
         Assert.True(GameCore.Instance);
         Assert.True(File.Exists(PlayerState.Path));
         Assert.Equal("Box1/Level01", GameCore.PlayerPrefsHelper.LastLevelId);
-        Assert.True(Button("Play"));
+        Assert.Equal("Play", Assert.Single(Object.FindObjectsOfType<Button>()).name);
 
         // On a later start, a last level that names no level (one removed since) goes back to the first.
         Engine.Reset();

@@ -8,7 +8,8 @@ using UnityEngine.SceneManagement;
 namespace UnityEngine;
 
 /// <summary>
-/// The host's handle on the loop: Step runs frames as Unity would, Reset destroys everything between tests.
+/// The host's handle on the loop: Step runs frames as Unity would, Reset starts a fresh player between tests (everything
+/// destroyed, the console's log handler back).
 /// </summary>
 public static class Engine
 {
@@ -61,6 +62,7 @@ public static class Engine
         Coroutine.All.Clear();
         SceneManager.Clear();
         Time.Clear();
+        Debug.unityLogger.logHandler = Debug.ConsoleHandler;
     }
 
     internal static void Adopt(GameObject go)
