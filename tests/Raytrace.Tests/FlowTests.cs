@@ -1,5 +1,5 @@
-using System.Linq;
 using System.IO;
+using System.Linq;
 using RayTrace.GUI;
 using UnityEngine;
 using UnityEngine.UI;
