@@ -48,11 +48,13 @@ public class WindowBase : MonoBehaviour
 		        Current = this;
 		        break;
 		    case ShowOptions.CloseOthers:
-		        // Closes only the oldest opened window, not all of them.
-		        var opened = _allOpened.FirstOrDefault();
-		        if (opened)
+		        // Closes every window opened before this one, each once; its stacked windows close with it.
+		        foreach (var opened in _allOpened.Where(w => w != this).Distinct().ToList())
 		        {
-		            opened.Close();
+		            if (_allOpened.Contains(opened))
+		            {
+		                opened.Close();
+		            }
 		        }
 		        break;
 		    case ShowOptions.HideOthers:

@@ -87,7 +87,7 @@ public class MenuTests : Game
 
         w[1].Show();
         w[0].Show(WindowBase.ShowOptions.CloseOthers);
-        Assert.False(w[2].Active);
-        Assert.True(w[1].Active && w[0].Active);
+        Assert.False(w[2].Active || w[1].Active);
+        Assert.True(w[0].Active);
     }
 }
