@@ -12,6 +12,7 @@ public class GameInput : MonoBehaviour
     private BoxCollider    _boxCollider;
     private int            _lastFrameUpdated;
     private bool           _input;
+    private bool           _bordersPending;
 
     protected void OnDisable()
     {
@@ -66,13 +67,16 @@ public class GameInput : MonoBehaviour
             return;
         }
 
-        // At most one bounds rebuild per frame, however many grid changes occur.
+        // At most one bounds rebuild per frame, however many grid changes occur; a later change is
+        // rebuilt in the next frame's LateUpdate.
         if (_lastFrameUpdated == Time.frameCount)
         {
+            _bordersPending = true;
             return;
         }
 
         _lastFrameUpdated = Time.frameCount;
+        _bordersPending = false;
 
         // Bounds start at the origin and grow from there, so the origin is always included.
         Bounds b = new Bounds();
@@ -89,6 +93,10 @@ public class GameInput : MonoBehaviour
 
     void LateUpdate()
     {
+        if (_bordersPending)
+        {
+            UpdateBorders();
+        }
         if (_input)
         {
             GameCamera.ProcessInput();

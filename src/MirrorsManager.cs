@@ -18,6 +18,8 @@ public class MirrorsManager : MonoBehaviour
     public void Start()
     {
         var mirrorsPanel = GameCore.Instance.GuiManager.Mirrors;
+        // Without a panel there is nothing to show, as in Awake.
+        if (!mirrorsPanel) return;
         foreach (Transform resourceView in mirrorsPanel.transform)
         {
             // Views already in the panel are destroyed so that each effector gets exactly one
@@ -72,10 +74,10 @@ public class MirrorsManager : MonoBehaviour
 
     public GridElement PlaceUserElementDrag(Vector3 pos)
     {
-        // Only the first active toggle is used; with no toggle active, active is null and the
-        // GetComponent call fails.
+        // Only the first active toggle is used; with no toggle active, nothing is placed.
         var mirrors = _layoutRoot.ActiveToggles().ToArray();
         var active = mirrors.FirstOrDefault();
+        if (!active) return null;
         var mirrorView = active.GetComponent<EffectorCountView>();
         if (mirrorView.Data.Count < 1) return null;
         // The drag variant leaves positioning to the caller, while PlaceUserElement also runs
@@ -89,6 +91,7 @@ public class MirrorsManager : MonoBehaviour
     {
         var mirrors = _layoutRoot.ActiveToggles().ToArray();
         var active = mirrors.FirstOrDefault();
+        if (!active) return null;
         var mirrorView = active.GetComponent<EffectorCountView>();
         if (mirrorView.Data.Count < 1) return null;
         var newElement = Instantiate(ResourceManager.Objects.UserElement(mirrorView.Data.Type),

@@ -76,12 +76,12 @@ public class RayManager : IDisposable
 
     public void RedoIntersections(Vector3 pos)
     {
-        var colliding = SphereCast(pos, SpherecastRadius);
+        var colliding = SphereCast(pos, SpherecastRadius).ToList();
         foreach (var s0 in colliding)
         {
-            // The cast is repeated per s0 because both calls share the _hits buffer that the lazy
-            // queries read.
-            var closeEnough = SphereCast(pos, SpherecastRadius).Where(s => s != s0);
+            // The cast is repeated per s0; both calls share the _hits buffer, so each result is
+            // copied out before the next cast.
+            var closeEnough = SphereCast(pos, SpherecastRadius).Where(s => s != s0).ToList();
 
             foreach (RaySegment s1 in closeEnough)
             {
@@ -206,13 +206,17 @@ public class RayManager : IDisposable
             }
             // A segment meeting one of its own ancestors ends at that point instead of forming a
             // new crossing.
-            if (FinalizeParentCollision(s0, s1, intersection))
+            if (FinalizeParentCollision(s0, s1, intersection, modify))
             {
                 return false;
             }
-            if (FinalizeParentCollision(s1, s0, intersection))
+            if (FinalizeParentCollision(s1, s0, intersection, modify))
             {
                 return false;
+            }
+            if (!modify)
+            {
+                return true;
             }
             // If one segment already ends at this point with a child, the other joins that child
             // instead of making another.
@@ -245,7 +249,10 @@ public class RayManager : IDisposable
                 return false;
             }
 
-            s0.FrontHit(s1, intersection);
+            if (modify)
+            {
+                s0.FrontHit(s1, intersection);
+            }
             return true;
         }
 
@@ -285,7 +292,7 @@ public class RayManager : IDisposable
         return s1.EndHit.ChildRay.Parents.Contains(s0.EndHit) || s0.EndHit.ChildRay.Parents.Contains(s1.EndHit);
     }
 
-    private static bool FinalizeParentCollision(RaySegment maybeChild, RaySegment maybeParent, Vector3 intersection)
+    private static bool FinalizeParentCollision(RaySegment maybeChild, RaySegment maybeParent, Vector3 intersection, bool modify)
     {
         // Walks s's parents up the tree to see whether maybeParent lies upstream.
         bool isChild = maybeChild
@@ -297,7 +304,10 @@ public class RayManager : IDisposable
             return false;
         }
 
-        maybeChild.EndHit.EndAt(intersection);
+        if (modify)
+        {
+            maybeChild.EndHit.EndAt(intersection);
+        }
         return true;
     }
 

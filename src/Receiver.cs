@@ -83,8 +83,8 @@ public class Receiver : RayEffector
     public override void Clear(RaySegment rs)
     {
         _wrongRays.Remove(rs);
-        // A destroyed segment is skipped, but it was already removed from _wrongRays above.
-        if (!rs || !Rays.Contains(rs))
+        // A destroyed segment is removed too, so it can't keep the receiver lit.
+        if (!Rays.Contains(rs))
         {
             Check();
             return;

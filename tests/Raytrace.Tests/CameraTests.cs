@@ -92,6 +92,13 @@ public class CameraTests : Game
         Engine.Step(1);
         slot.SetActive(false);
         Assert.True(borders.Size == new Vector2(14, 14) && borders.transform.position == Vector3.zero);
+
+        // A second change in the same frame is taken in the next.
+        Engine.Step(1);
+        slot.SetActive(true);
+        Object.Instantiate(slot, new Vector3(0, 0, 6), Quaternion.identity);
+        Engine.Step(1);
+        Assert.True(borders.Size == new Vector2(18, 18) && borders.transform.position == new Vector3(2, 0, 2));
     }
 
     [Fact]

@@ -32,6 +32,21 @@ public class InputTests : Game
     }
 
     [Fact]
+    public void ALevelWithNoStockOrNoToolbarLoadsAndATapPlacesNothing()
+    {
+        var level = PlayLevel(() => Object.FindObjectOfType<MirrorsManager>().Effectors = new UiMirrorData[0]);
+        Host.Tap(Vector3.zero);
+        Assert.Empty(level.Grid.Tiles[Vector3.zero].Values);
+
+        Engine.Reset();
+        Scenes.Add();
+        Start();
+        GameCore.Instance.GuiManager.Mirrors = null;
+        Host.Click(Button("Play"));
+        WaitForLevel();
+    }
+
+    [Fact]
     public void DragFromTheToolbarPlacesAnElementAndRemovingItRefundsTheStock()
     {
         var level = Play();

@@ -35,6 +35,25 @@ public class MixingTests : Game
     }
 
     [Fact]
+    public void ALevelDeintersectorTakenAwayLetsTheBeamsMixAtTheNextTick()
+    {
+        Deintersector deintersector = null;
+        PlayLevel(() =>
+        {
+            Scenes.Starter(new Vector3(3, 0.5f, -3), Vector3.forward, RayColor.Green);
+            deintersector = Put<Deintersector>(3, 0);
+        });
+        Assert.True(Host.StepUntil(() => Beam(RayColor.Red).End.x > 4 && Beam(RayColor.Green).End.z > 1, 300));
+        Assert.Null(Beam(RayColor.Yellow));
+
+        // The crossing is checked, not solved, as the deintersector goes; the next tick makes the mix.
+        deintersector.gameObject.SetActive(false);
+        Assert.Equal(2, Object.FindObjectsOfType<RaySegment>().Length);
+        Assert.True(Host.StepUntil(() => Beam(RayColor.Yellow), 10));
+        Assert.True(Near(Beam(RayColor.Yellow).Start, 3, 0));
+    }
+
+    [Fact]
     public void HeadOnBeamsMeetInABeamOfTheirMix()
     {
         PlayLevel(() => Scenes.Starter(new Vector3(3, 0.5f, 0), Vector3.left, RayColor.Blue));

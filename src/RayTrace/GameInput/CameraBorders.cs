@@ -231,6 +231,11 @@ namespace Raytrace.GameInput
 
                 Ray r = _camera.ViewportPointToRay(_viewportPoints[i]);
                 bool hit = _groundPlane.Raycast(r, out distance);
+                // A corner at or above the horizon has no ground point to test.
+                if (!hit)
+                {
+                    continue;
+                }
                 Vector3 viewportPointWorld = r.GetPoint(distance);
 
                 if (_boundsElastic.Contains(viewportPointWorld))
@@ -404,6 +409,10 @@ namespace Raytrace.GameInput
 
                 case BorderTypeEnum.Center:
                 {
+                    if (_camera == null)
+                    {
+                        return;
+                    }
                     Gizmos.color = Color.green;
 
                     float distance;
