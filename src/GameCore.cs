@@ -76,6 +76,12 @@ public class GameCore : MonoBehaviour
 	private void Awake()
     {
         InitSingleton();
+        // A duplicate goes with its GameObject and does nothing more.
+        if (Instance != this)
+        {
+            enabled = false;
+            return;
+        }
         
         LevelLoader = GetComponent<LevelLoader>();
 
@@ -129,8 +135,7 @@ public class GameCore : MonoBehaviour
 
     void InitSingleton()
     {
-        // The first GameCore wins; any later copy destroys its whole GameObject, though the rest
-        // of its Awake still runs.
+        // The first GameCore wins; any later copy destroys its whole GameObject.
         if (Instance == null)
         {
             Instance = this;

@@ -42,7 +42,8 @@ public class LevelHint : MonoBehaviour
         _timer = GetComponent<TimerInvoker>();
         // Skip(1) drops this object's own transform; inactive children are included.
         Hints = GetComponentsInChildren<Transform>(true).Skip(1).Where(t => t.name.StartsWith("Hint")).Select(t => t.gameObject).ToArray();
-        _enumerator = Hints.AsEnumerable().GetEnumerator();
+        // A list's enumerator gives null before the first hint and after the last.
+        _enumerator = Hints.ToList().GetEnumerator();
     }
 
     public void CloseAnimated()
@@ -73,7 +74,7 @@ public class LevelHint : MonoBehaviour
 
     public bool EnableNext()
     {
-        // Current is null before the first MoveNext, hence the check.
+        // Current is null before the first MoveNext and after the last, hence the check.
         if (_enumerator.Current)
             _enumerator.Current.SetActive(false);
 

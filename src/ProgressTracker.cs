@@ -48,4 +48,9 @@ public class ProgressTracker : MonoBehaviour
     {
         GameCore.Instance.OnLevelPassed.AddListener(LevelsPassed.Inc);
     }
+
+    private void OnDisable()
+    {
+        GameCore.Instance.OnLevelPassed.RemoveListener(LevelsPassed.Inc);
+    }
 }

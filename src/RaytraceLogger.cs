@@ -36,6 +36,15 @@ public class RaytraceLogger : MonoBehaviour, ILogHandler
         Debug.Log("Raytrace Logger Initialized");
     }
 
+    void OnDestroy()
+    {
+        // The handler kept in Awake takes over again.
+        if (Instance == this)
+        {
+            Debug.logger.logHandler = _defaultLogHandler;
+        }
+    }
+
     public void DebugCall()
     {
         

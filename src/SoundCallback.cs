@@ -20,10 +20,16 @@ public class SoundCallback : MonoBehaviour
 		// Setting the property to itself applies the saved setting to the listener volume.
 		SoundOff = SoundOff;
 		Toggle.isOn = !SoundOff;
-		// A listener is added on every enable, so repeated enables stack duplicate listeners.
-		Toggle.onValueChanged.AddListener(b =>
-		{
-			SoundOff = !b;
-		});
+		Toggle.onValueChanged.AddListener(OnToggle);
+	}
+
+	void OnDisable()
+	{
+		Toggle.onValueChanged.RemoveListener(OnToggle);
+	}
+
+	void OnToggle(bool b)
+	{
+		SoundOff = !b;
 	}
 }

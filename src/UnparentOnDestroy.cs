@@ -8,6 +8,7 @@ public class UnparentOnDestroy : MonoBehaviour
 	void OnDestroy()
 	{
 		// The target is unparented before this object goes away, so it survives the destruction.
+		if (!Unparent) return;
 		Unparent.SetParent(null);
 		if (Enable)
 		{

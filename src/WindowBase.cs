@@ -36,6 +36,8 @@ public class WindowBase : MonoBehaviour
 		gameObject.SetActive(true);
 		var previous = Current;
         Current = this;
+		// A window shown again is listed once, and neither hides nor closes itself.
+		_allOpened.Remove(this);
 		switch (showOpts)
 		{
 		    case ShowOptions.Stacked:
@@ -58,27 +60,29 @@ public class WindowBase : MonoBehaviour
 		        }
 		        break;
 		    case ShowOptions.HideOthers:
-		        // The hidden windows are shown again when this window closes. A new listener is
-		        // added on each such Show.
+		        // The hidden windows are shown again when this window next closes; the listener then
+		        // removes itself.
 		        _hiddenByMe = new List<WindowBase>();
 		        foreach (var other in _allOpened)
 		        {
 		            other.gameObject.SetActive(false);
 		            _hiddenByMe.Add(other);
 		        }
-		        OnClose.AddListener(() =>
+		        UnityAction showHidden = null;
+		        showHidden = () =>
 		        {
 		            foreach (var toShow in _hiddenByMe)
 		            {
 		                toShow.gameObject.SetActive(true);
 		            }
-		        });
+		            OnClose.RemoveListener(showHidden);
+		        };
+		        OnClose.AddListener(showHidden);
 		        break;
 		    default:
 		        throw new ArgumentOutOfRangeException(nameof(showOpts), showOpts, null);
 		}
 
-	    // A window shown twice is added twice, and Remove takes out only one entry.
 	    _allOpened.Add(this);
 
 		onShow?.Invoke();
@@ -87,6 +91,15 @@ public class WindowBase : MonoBehaviour
 	public void Close()
     {
 		_allOpened.Remove(this);
+		// The newest window still open becomes Current, and a stacked window leaves its parent.
+		if (Current == this)
+		{
+		    Current = _allOpened.LastOrDefault();
+		}
+		if (_parent)
+		{
+		    _parent.OnClose.RemoveListener(Close);
+		}
         OnClose.Invoke();
         gameObject.SetActive(false);
     }

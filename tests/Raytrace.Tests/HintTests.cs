@@ -14,6 +14,8 @@ public class HintTests : Game
         var used = 0;
         GameCore.Instance.OnNewHintUsed.AddListener(() => used++);
         var hint = Hint;
+        // Next before any hint shows the first; Show starts again from it.
+        Host.Click(Button("NextHint"));
         Host.Click(Button("ShowHint"));
         Host.Click(Button("ShowHint"));
         Assert.Equal(1, used);
@@ -24,6 +26,8 @@ public class HintTests : Game
         Assert.Equal(new[] { false, true }, Array.ConvertAll(hint.Hints, h => h.activeSelf));
         Host.Click(Button("NextHint"));
         Assert.Equal(Animator.StringToHash("OUT"), hint.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).shortNameHash);
+        Host.Click(Button("NextHint"));
+        Assert.DoesNotContain(hint.Hints, h => h.activeSelf);
 
         Solve();
         FlowTests.Load(Button("Next"));

@@ -89,5 +89,30 @@ public class MenuTests : Game
         w[0].Show(WindowBase.ShowOptions.CloseOthers);
         Assert.False(w[2].Active || w[1].Active);
         Assert.True(w[0].Active);
+
+        // Stacked, closed and shown again on its own, a window stays when its old parent closes.
+        w[1].Show();
+        w[1].Close();
+        w[1].Show(WindowBase.ShowOptions.CloseOthers);
+        Assert.True(w[1].Active && !w[0].Active);
+
+        // A window shown twice and closed once, or hidden and then closed, is not shown again by a later close.
+        w[2].Show();
+        w[2].Show();
+        w[2].Close();
+        w[3].Show(WindowBase.ShowOptions.HideOthers);
+        w[3].Close();
+        Assert.True(w[1].Active && !w[2].Active);
+        w[1].Close();
+        w[3].Show();
+        w[3].Close();
+        Assert.False(w[1].Active);
+
+        // Two windows stacked on each other close together.
+        w[0].Show();
+        w[1].Show();
+        w[0].Show();
+        w[0].Close();
+        Assert.False(w[0].Active || w[1].Active);
     }
 }

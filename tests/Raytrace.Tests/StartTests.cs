@@ -1,6 +1,7 @@
 using System.IO;
 using RayTrace.GUI;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -15,6 +16,13 @@ public class StartTests : Game
         Assert.True(File.Exists(PlayerState.Path));
         Assert.Equal("Box1/Level01", GameCore.PlayerPrefsHelper.LastLevelId);
         Assert.Equal("Play", Assert.Single(Object.FindObjectsOfType<Button>()).name);
+
+        // A second main scene's GameCore goes at once, and loads no second intro.
+        var core = GameCore.Instance;
+        SceneManager.LoadSceneAsync(0, LoadSceneMode.Additive);
+        Engine.Step(3);
+        Assert.Same(core, GameCore.Instance);
+        Assert.Single(Object.FindObjectsOfType<Button>());
 
         // On a later start, a last level that names no level (one removed since) goes back to the first.
         Engine.Reset();

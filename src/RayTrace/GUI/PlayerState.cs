@@ -245,7 +245,7 @@ namespace RayTrace.GUI
 		}
 
 		/// <summary>
-		/// Merges two states: the union of levels and boxes, tutorial passed if passed in either,
+		/// Merges two states: the union of levels, boxes and pending achievements, tutorial passed if passed in either,
 		/// and the larger play time. Hint fields are reset.
 		/// </summary>
 		static Data Merge(Data state0, Data state1)
@@ -255,6 +255,7 @@ namespace RayTrace.GUI
 			result.LevelsDone.Sort();
 			result.BoxesUnlocked = state0.BoxesUnlocked.Union(state1.BoxesUnlocked).Distinct().ToList();
 			result.BoxesUnlocked.Sort();
+			result.PendingAchievements = state0.PendingAchievements.Union(state1.PendingAchievements).ToList();
 			result.TutorialPassed = state0.TutorialPassed || state1.TutorialPassed;
 			result.TotalTimePlayed = state0.TotalTimePlayed.TotalSeconds >
 									 state1.TotalTimePlayed.TotalSeconds

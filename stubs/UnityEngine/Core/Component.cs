@@ -43,6 +43,11 @@ public class Behaviour : Component
     public bool enabled
     {
         get { return m_Enabled; }
+        set
+        {
+            m_Enabled = value;
+            Engine.Sync(gameObject);
+        }
     }
 }
 

@@ -51,6 +51,7 @@ public class UnityEvent : UnityEventBase
 public class UnityEvent<T0> : UnityEventBase
 {
     public void AddListener(UnityAction<T0> call) => Add(call);
+    public void RemoveListener(UnityAction<T0> call) => Remove(call);
 
     public void Invoke(T0 arg0)
     {
