@@ -51,7 +51,7 @@ public class WindowBase : MonoBehaviour
 		        break;
 		    case ShowOptions.CloseOthers:
 		        // Closes every window opened before this one, each once; its stacked windows close with it.
-		        foreach (var opened in _allOpened.Where(w => w != this).Distinct().ToList())
+		        foreach (var opened in _allOpened.ToList())
 		        {
 		            if (_allOpened.Contains(opened))
 		            {
