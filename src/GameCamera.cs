@@ -277,7 +277,7 @@ public class GameCamera : MonoBehaviour
             float fTouchDistance = v2.magnitude;
             v2.Normalize();
 
-            Vector3 vAvgTouchPos = (Vector3)((t1.position - t0.position) * 0.5f + t0.position);
+            Vector3 vAvgTouchPos = (t1.position - t0.position) * 0.5f + t0.position;
             _ray = UnityEngine.Camera.main.ScreenPointToRay(vAvgTouchPos);
 
             if ( _inPinch )
@@ -311,9 +311,7 @@ public class GameCamera : MonoBehaviour
     {
         get
         {
-            bool vertical = false;
-
-            return _inPinch || vertical;
+            return _inPinch;
         }
     }
 

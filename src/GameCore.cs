@@ -130,7 +130,7 @@ public class GameCore : MonoBehaviour
         var config = RayTrace.GUI.Toolbox.Instance;
         // Scales the drag threshold by screen density, e.g. at 320 dpi, a reference of 160 dpi and
         // a threshold of 5 it becomes 10; a dpi below 1 means unknown and keeps the raw threshold.
-        _eventSystem.pixelDragThreshold = Screen.dpi < 1f ? config.EditorWindowPixelDragThreshold: Mathf.CeilToInt((float)Screen.dpi / config.EditorWindowDpi * config.EditorWindowPixelDragThreshold);
+        _eventSystem.pixelDragThreshold = Screen.dpi < 1f ? config.EditorWindowPixelDragThreshold: Mathf.CeilToInt(Screen.dpi / config.EditorWindowDpi * config.EditorWindowPixelDragThreshold);
     }
 
     void InitSingleton()

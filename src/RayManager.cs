@@ -190,12 +190,10 @@ public class RayManager : IDisposable
                 s1.End
             );
 
-        var deintersectors = Deintersectors;
-
         if (lineLineIntersection)
         {
             // Crossings inside a deintersector are ignored.
-            if (deintersectors.Any(d => d.Contains(intersection)))
+            if (Deintersectors.Any(d => d.Contains(intersection)))
             {
                 return false;
             }
@@ -244,7 +242,7 @@ public class RayManager : IDisposable
             );
         if (sideIntersection)
         {
-            if (deintersectors.Any(d => d.Contains(intersection)))
+            if (Deintersectors.Any(d => d.Contains(intersection)))
             {
                 return false;
             }

@@ -37,8 +37,7 @@ namespace RayTrace.GUI
 					{
 						return DateTime.MinValue;
 					}
-					var ticks = Convert.ToInt64(_hintTimeStamp);
-					return DateTime.FromBinary(ticks);
+					return DateTime.FromBinary(_hintTimeStamp);
 				}
 				set { _hintTimeStamp = value.ToBinary(); }
 			}
@@ -56,14 +55,12 @@ namespace RayTrace.GUI
 				var json = JsonUtility.ToJson(this);
 				// Encoding.Default depends on the platform, so bytes written on one device may not
 				// decode the same way on another.
-				var bytes = Encoding.Default.GetBytes(json);
-				return bytes;
+				return Encoding.Default.GetBytes(json);
 			}
 			public static Data FromBytes(byte[] bytes)
 			{
 				var json = Encoding.Default.GetString(bytes);
-				var data = JsonUtility.FromJson<Data>(json);
-				return data;
+				return JsonUtility.FromJson<Data>(json);
 			}
 		}
 
@@ -211,8 +208,7 @@ namespace RayTrace.GUI
 				using (var reader = File.OpenText(path))
 				{
 					var json = reader.ReadToEnd();
-					var d = JsonUtility.FromJson<Data>(json);
-					return d;
+					return JsonUtility.FromJson<Data>(json);
 				}
 			}
 			catch (Exception e)

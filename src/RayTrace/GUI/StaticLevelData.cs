@@ -80,8 +80,7 @@ namespace RayTrace.GUI
 
 			public int BoxNumber(LevelGroup box)
 			{
-				var index = Instance.LevelGroups.IndexOf(box);
-				return index;
+				return Instance.LevelGroups.IndexOf(box);
 			}
 
 			public bool NextLevelIsFromBoxThatIsLocked
