@@ -98,10 +98,10 @@ public class RayManager : IDisposable
 
     public IEnumerable<EndPoint> IntersectionChilds(Vector3 pos)
     {
-        // Finds end points whose child ray starts within 0.6 of pos on the XZ plane.
+        // Finds end points whose child ray starts within the cast radius of pos on the XZ plane.
         return AllSegments
             .Where(s => s.EndHit.Active && s.EndHit.ChildRay)
-            .Where(segment => (segment.EndHit.ChildRay.transform.position - pos).ForcePlaneXZ().sqrMagnitude < 0.6f * 0.6f)
+            .Where(segment => (segment.EndHit.ChildRay.transform.position - pos).ForcePlaneXZ().sqrMagnitude < SpherecastRadius * SpherecastRadius)
             .Select(segment => segment.EndHit);
     }
 
