@@ -91,8 +91,8 @@ public class LevelLoader : MonoBehaviour
         if (GameCore.Instance.CurrentLevel.IsTutorial)
         {
             var first = StaticLevelData.Instance.LevelGroups.First();
-            var badFirst = first.Levels.First();
-            Load(badFirst);
+            var firstLevel = first.Levels.First();
+            Load(firstLevel);
             return;
         }
 

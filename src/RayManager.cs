@@ -135,9 +135,9 @@ public class RayManager : IDisposable
             return;
         }
 
-        foreach (RaySegment all in AllSegments.Distinct())
+        foreach (RaySegment segment in AllSegments.Distinct())
         {
-            all.Tick();
+            segment.Tick();
         }
 
         Intersect();
@@ -182,7 +182,7 @@ public class RayManager : IDisposable
     {
         Vector3 intersection;
         bool lineLineIntersection = 
-            VectorExtensions.LineLineIntersection2(
+            VectorExtensions.LineLineIntersection(
                 out intersection, 
                 s0.transform.position, 
                 s0.End, 

@@ -61,10 +61,10 @@ public static class ResourceManager
         }
 
         // The result is cached even when the load fails, so a bad path is not retried.
-        T T_res = (T)(Scriptables[path] = Resources.Load<T>(path));
+        T loaded = (T)(Scriptables[path] = Resources.Load<T>(path));
         // Flags are set only on first load; later calls with other flags keep the first ones.
-        T_res.hideFlags = h;
-        return T_res;
+        loaded.hideFlags = h;
+        return loaded;
     }
 
     public static T Prefab<T>(string path) where T : UnityEngine.Object
@@ -76,8 +76,8 @@ public static class ResourceManager
             return (T)res;
         }
 
-        T T_res = Resources.Load<T>(path);
+        T loaded = Resources.Load<T>(path);
         // A failed load is cached too, and later calls return it without loading again.
-        return (T)(Prefabs[path] = T_res);
+        return (T)(Prefabs[path] = loaded);
     }
 }

@@ -20,7 +20,7 @@ public class Timer : RayEffector
     public UnityEvent OnTimerStart = new UnityEvent();
     public UnityEvent OnTimeRanOut = new UnityEvent();
 
-    IEnumerator TimerTimer(float delay)
+    IEnumerator RunTimer(float delay)
     {
         _startTimer = Time.realtimeSinceStartup;
         OnTimerStart.Invoke();
@@ -73,7 +73,7 @@ public class Timer : RayEffector
             Ray = null;
             // Losing the locked ray restarts the countdown from the full delay.
             StopAllCoroutines();
-            StartCoroutine(TimerTimer(DelaySeconds));
+            StartCoroutine(RunTimer(DelaySeconds));
         }
 	}
     #endregion

@@ -14,7 +14,7 @@ public static class VectorExtensions
     /// <summary>
     /// True where segment a0-a1 crosses segment b0-b1 strictly inside both; p is the crossing.
     /// </summary>
-    public static bool LineLineIntersection2(out Vector3 p, Vector3 a0, Vector3 a1, Vector3 b0, Vector3 b1)
+    public static bool LineLineIntersection(out Vector3 p, Vector3 a0, Vector3 a1, Vector3 b0, Vector3 b1)
     {
         p = Vector3.zero;
         var da = (a1 - a0).ForcePlaneXZ();

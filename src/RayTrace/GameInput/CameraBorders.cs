@@ -163,8 +163,8 @@ namespace Raytrace.GameInput
 
             // Deltas are point minus closest box point, so they are zero on any axis still inside
             // that box; e.g. point x 12 against a strict edge at 10 gives strictDelta.x 2.
-            elasticDelta = QuarterXZ(elasticDelta, viewportPointWorld - oEl);
-            strictDelta = QuarterXZ(strictDelta, viewportPointWorld - oSt);
+            elasticDelta = MaxAbsXZ(elasticDelta, viewportPointWorld - oEl);
+            strictDelta = MaxAbsXZ(strictDelta, viewportPointWorld - oSt);
             
             return (strictDelta != Vector3.zero
                 ? ClampTypeEnum.Strict
@@ -246,8 +246,8 @@ namespace Raytrace.GameInput
                 Vector3 oEl = _boundsElastic.ClosestPoint(viewportPointWorld);
                 Vector3 oSt = _boundsStrict.ClosestPoint(viewportPointWorld);
 
-                elasticDelta = QuarterXZ(elasticDelta, viewportPointWorld - oEl);
-                strictDelta = QuarterXZ(strictDelta, viewportPointWorld - oSt);
+                elasticDelta = MaxAbsXZ(elasticDelta, viewportPointWorld - oEl);
+                strictDelta = MaxAbsXZ(strictDelta, viewportPointWorld - oSt);
             }
             
             if (strictDelta != Vector3.zero)
@@ -272,7 +272,7 @@ namespace Raytrace.GameInput
         /// Merges two deltas per axis, keeping on x and z whichever has the larger magnitude; y is
         /// taken from lhs unchanged.
         /// </summary>
-        private static Vector3 QuarterXZ(Vector3 lhs, Vector3 rhs)
+        private static Vector3 MaxAbsXZ(Vector3 lhs, Vector3 rhs)
         {
             Vector3 r = lhs;
             r.x = MaxAbs(lhs.x, rhs.x);
