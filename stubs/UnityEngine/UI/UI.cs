@@ -131,7 +131,6 @@ public class ToggleGroup : UIBehaviour
 {
     readonly List<Toggle> _toggles = new List<Toggle>();
 
-
     public void NotifyToggleOn(Toggle toggle)
     {
         foreach (var other in _toggles.ToArray())
